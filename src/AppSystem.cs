@@ -13,6 +13,7 @@ public class AppSystem : MonoBehaviour, IFlyMobInterstitialListener{
     public Text status;
     public Text status2;
     public int zoneId = 0;
+    public string panelUrl = "http://apppanel.example/oyunpaneli/unity.php";
     bool isBusy=false;
 
     private List<string> appNames= new List<string>();
@@ -85,7 +86,7 @@ public class AppSystem : MonoBehaviour, IFlyMobInterstitialListener{
     {
         WWWForm form = new WWWForm();
         
-        string url = "http://apppanel.example/oyunpaneli/unity.php";
+        string url = panelUrl;
         
         form.AddField("Action", "getApps");
         WWW www = new WWW(url, form);
@@ -185,7 +186,7 @@ public class AppSystem : MonoBehaviour, IFlyMobInterstitialListener{
     {
         WWWForm form = new WWWForm();
 
-        string url2 = "http://apppanel.example/oyunpaneli/unity.php";
+        string url2 = panelUrl;
 
         form.AddField("Action", "clickApp");
         form.AddField("package", package);
