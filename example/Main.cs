@@ -47,7 +47,8 @@ public static class Example
         do
         {
             app.Frame();
-            if (Screen(app) != shown) Console.Write(shown = Screen(app));
+            var screen = Screen(app);
+            if (screen != shown) Console.Write(shown = screen);
             Thread.Sleep(16);
         }
         while (!app.idle);
