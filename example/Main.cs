@@ -41,7 +41,7 @@ public static class Example
             app.Content.children[row - 1].FindChild("button").GetComponent<Button>().onClick.Invoke();
     }
 
-    // Frames, about 60 a second, until no coroutine is left.
+    // Frames until no coroutine is left.
     public static void Run(AppSystem app)
     {
         do

@@ -97,7 +97,7 @@ public class AppSystem : MonoBehaviour, IFlyMobInterstitialListener{
         string data = www.text.Length > 5 ? www.text.Substring(5) : string.Empty;
         string[] splits = Regex.Split(data, "<->");
 
-        if (splits.Length >= 2)
+        if (splits.Length >= 3)
         {
             // Fields come in triples of package, name and icon link; 7 fields give 2 apps, and an
             // incomplete trailing triple is dropped.

@@ -63,7 +63,7 @@ namespace UnityEngine
 
         public void StartCoroutine(IEnumerator routine) { if (routine.MoveNext()) coroutines.Add(routine); }
 
-        // Start on the first frame, then Update and the coroutines that can go on.
+        // Start once, then Update and the coroutines that can go on.
         public void Frame()
         {
             if (!started) Call("Start");
@@ -147,9 +147,8 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : Component
     {
-        public Vector2 cellSize = new Vector2(100, 100);
-        public int constraintCount = 2;
-        public float minHeight => (gameObject.transform.children.Count + constraintCount - 1) / constraintCount * cellSize.y;
+        // Two columns of 100x100 cells.
+        public float minHeight => (gameObject.transform.children.Count + 1) / 2 * 100;
     }
 }
 

@@ -24,10 +24,12 @@ public class Tests
         Assert.Equal("row 1: Mega Car. 64x48\nrow 2: Space Adv. 48x32\nrow 3: Pong 32x32\ncontent height: 290\n", Example.Screen(Started(panel.url)));
     }
 
-    [Fact]
-    public void EmptyListShowsTheError()
+    [Theory, InlineData("", 8767), InlineData("Pong", 8768)]
+    public void NoAppsShowTheError(string apps, int port)
     {
-        var app = Started(new AppPanel(Path.GetTempFileName(), 8767).url);
+        var appsFile = Path.GetTempFileName();
+        File.WriteAllText(appsFile, apps);
+        var app = Started(new AppPanel(appsFile, port).url);
         Assert.Equal("status: Error! Data is not received\ncontent height: 0\n", Example.Screen(app));
     }
 
