@@ -86,10 +86,8 @@ public class AppSystem : MonoBehaviour, IFlyMobInterstitialListener{
     {
         WWWForm form = new WWWForm();
         
-        string url = panelUrl;
-        
         form.AddField("Action", "getApps");
-        WWW www = new WWW(url, form);
+        WWW www = new WWW(panelUrl, form);
         yield return www;
         
         // Skips the first five characters of the reply; a reply of five characters or fewer
@@ -109,8 +107,7 @@ public class AppSystem : MonoBehaviour, IFlyMobInterstitialListener{
                 // ForCount grows by 2 each pass, so the index is 3*i: app 1 reads fields 3, 4 and
                 // 5.
                 appPackages.Add(splits[i + ForCount]);
-                string link="market://details?id="+System.Uri.EscapeDataString(splits[i + ForCount]);
-                appLinks.Add(link);
+                appLinks.Add("market://details?id="+System.Uri.EscapeDataString(splits[i + ForCount]));
 
                 appNames.Add(splits[i + 1 + ForCount]);
                 appIconLinks.Add(splits[i + 2+ForCount]);
@@ -186,11 +183,9 @@ public class AppSystem : MonoBehaviour, IFlyMobInterstitialListener{
     {
         WWWForm form = new WWWForm();
 
-        string url2 = panelUrl;
-
         form.AddField("Action", "clickApp");
         form.AddField("package", package);
-        WWW www = new WWW(url2, form);
+        WWW www = new WWW(panelUrl, form);
         yield return www;
         status2.text = string.Empty;
         status2.gameObject.SetActive(false);
