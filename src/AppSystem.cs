@@ -133,7 +133,7 @@ public class AppSystem : MonoBehaviour, IFlyMobInterstitialListener{
         yield return url;
         url.LoadImageIntoTexture(tex);
         icons.Add(tex);
-        GameObject instance = Instantiate(testAppPrefab) as GameObject;
+        GameObject instance = Instantiate(testAppPrefab);
         instance.transform.SetParent(Content);
         // SetParent keeps the world transform, so the scale is reset to the prefab's.
         instance.GetComponent<RectTransform>().localScale = testAppPrefab.GetComponent<RectTransform>().localScale;
