@@ -100,18 +100,18 @@ public class AppSystem : MonoBehaviour, IFlyMobInterstitialListener{
             // Fields come in triples of package, name and icon link; 7 fields give 2 apps, and an
             // incomplete trailing triple is dropped.
             int countOfApps = splits.Length / 3;
-            int ForCount = 0;
+            int offset = 0;
             for (int i = 0; i < countOfApps; i++)
             {
                 
-                // ForCount grows by 2 each pass, so the index is 3*i: app 1 reads fields 3, 4 and
+                // offset grows by 2 each pass, so the index is 3*i: app 1 reads fields 3, 4 and
                 // 5.
-                appPackages.Add(splits[i + ForCount]);
-                appLinks.Add("market://details?id="+System.Uri.EscapeDataString(splits[i + ForCount]));
+                appPackages.Add(splits[i + offset]);
+                appLinks.Add("market://details?id="+System.Uri.EscapeDataString(splits[i + offset]));
 
-                appNames.Add(splits[i + 1 + ForCount]);
-                appIconLinks.Add(splits[i + 2+ForCount]);
-                ForCount += 2;
+                appNames.Add(splits[i + 1 + offset]);
+                appIconLinks.Add(splits[i + 2+offset]);
+                offset += 2;
 
             }
             StartCoroutine(getIcon(0));
@@ -128,10 +128,10 @@ public class AppSystem : MonoBehaviour, IFlyMobInterstitialListener{
     /// </summary>
     private IEnumerator getIcon(int rank)
     {
-        WWW url = new WWW(appIconLinks[rank]);
+        WWW www = new WWW(appIconLinks[rank]);
         Texture2D tex = new Texture2D(128, 128, TextureFormat.RGBA32, false);
-        yield return url;
-        url.LoadImageIntoTexture(tex);
+        yield return www;
+        www.LoadImageIntoTexture(tex);
         icons.Add(tex);
         GameObject instance = Instantiate(testAppPrefab);
         instance.transform.SetParent(Content);
@@ -143,7 +143,7 @@ public class AppSystem : MonoBehaviour, IFlyMobInterstitialListener{
         // The lambda captures this call's own rank, so each row opens its own app.
         instance.transform.FindChild("button").GetComponent<Button>().onClick.AddListener(()=> { openMarket(appPackages[rank], appLinks[rank]); } );
         instance.SetActive(true);
-        ButtonControl(instance.transform.FindChild("appname").GetComponent<Text>());
+        shortenName(instance.transform.FindChild("appname").GetComponent<Text>());
         status.text = string.Empty;
         status.gameObject.SetActive(false);
         fixContentHeight();
@@ -158,7 +158,7 @@ public class AppSystem : MonoBehaviour, IFlyMobInterstitialListener{
     /// Names over 9 characters are cut to 9, lose one trailing space and get a dot: "Mega Car Race"
     /// becomes "Mega Car.".
     /// </summary>
-    void ButtonControl(Text appText)
+    void shortenName(Text appText)
     {
         if(appText.text.Length>9)
         {
